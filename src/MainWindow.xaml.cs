@@ -90,9 +90,9 @@ namespace SignMateAliveChecker
                     if (File.Exists(Environment.GetFolderPath(Environment.SpecialFolder.Personal) + "\\SignMatePath.txt"))
                     {
                         StreamReader f = new StreamReader(Environment.GetFolderPath(Environment.SpecialFolder.Personal) + "\\SignMatePath.txt");
-                        // The whole file is used as the path, so a trailing newline or spaces stay
-                        // in it.
-                        string SignMatePath = f.ReadToEnd();
+                        // The whole file is used as the path, trimmed of a trailing newline or spaces
+                        // around it.
+                        string SignMatePath = f.ReadToEnd().Trim();
                         f.Close();
 
 
