@@ -116,7 +116,7 @@ namespace SignMateAliveChecker
 
                 catch (Win32Exception ex)
                 {
-                    Console.WriteLine(ex.Message.ToString());
+                    Console.WriteLine(ex.Message);
                 }
             }
         }
